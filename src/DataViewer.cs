@@ -203,6 +203,16 @@ namespace EPDataViewer
 			Init();
 		}
 
+		static DataViewer()
+		{
+			EventNames = new string[eventCount];
+			EventDescs = new string[eventCount];
+			initMethodEventNames();
+			initPropertyNames();
+			InitUIRes();
+			DefImg = new Bitmap(16, 16);
+		}
+
 		private void Init()
 		{
 			InitializeComponent();
@@ -1329,7 +1339,7 @@ namespace EPDataViewer
 			objMethods[0].setParamDesc(0, "Property", "The property to change");
 			clsPropPerformerPropDesc d = new clsPropPerformerPropDesc();
 			d.bRestrictToOwner = true;
-			d.nAttributes = (short)PropertyAttributes.Writable;
+			d.nAttributes = (short)EPControl.PropertyAttributes.Writable;
 			d.bAllowInPlaceEdit = false;
 			objMethods[0].setParameterType(0, d);
 			
