@@ -271,10 +271,10 @@ namespace EPDataViewer
 			
 				if(ds!=null && ds.Tables.Count>0)
 				{
-					// Integer division gives the highest zero-based page index, not the page
-					// count. For example, 10 rows at 4 per page gives LastPage 2, which holds rows
-					// 8 and 9. With 8 rows it also gives 2, and that page is empty.
-					LastPage = ds.Tables[0].Rows.Count/nRecPerPage;
+					// The last page is the zero-based index of the page holding the last row. For
+					// example, 10 rows at 4 per page gives LastPage 2 (rows 8 and 9), and 8 rows
+					// give 1. An empty table gives 0.
+					LastPage = (ds.Tables[0].Rows.Count-1)/nRecPerPage;
 				}
 			}
 		}
@@ -283,6 +283,7 @@ namespace EPDataViewer
 		{
 			if(records!=null)
 			{
+				int nOld = CurrentIndex;
 				TheFirst.GetDescObject(ID_CurIndex).objProperty.setProperty(0);
 				for(int i=0; i<records.Length; i++)
 				{
@@ -293,6 +294,7 @@ namespace EPDataViewer
 					}
 				}
 				TheFirst.PaintSelection(0);
+				TheFirst.PaintSelection(nOld);
 			}
 		}
 
@@ -302,6 +304,7 @@ namespace EPDataViewer
 			{
 				if(CurrentPage!=LastPage)
 				{
+					int nOld = CurrentIndex;
 					TheFirst.GetDescObject(ID_CurIndex).objProperty.setProperty(0);
 					for(int i=0; i<records.Length; i++)
 					{
@@ -309,6 +312,7 @@ namespace EPDataViewer
 						records[i].distributeData();
 					}
 					TheFirst.PaintSelection(0);
+					TheFirst.PaintSelection(nOld);
 					TheFirst.FireOnLastPage();
 				}
 			}
@@ -321,6 +325,7 @@ namespace EPDataViewer
 				if(CurrentPage<LastPage)
 				{
 					CurrentPage++;
+					int nOld = CurrentIndex;
 					TheFirst.GetDescObject(ID_CurIndex).objProperty.setProperty(0);
 					for(int i=0; i<records.Length; i++)
 					{
@@ -328,6 +333,7 @@ namespace EPDataViewer
 						records[i].distributeData();
 					}
 					TheFirst.PaintSelection(0);
+					TheFirst.PaintSelection(nOld);
 					if(CurrentPage==LastPage)
 					{
 						TheFirst.FireOnLastPage();
@@ -343,6 +349,7 @@ namespace EPDataViewer
 				if(CurrentPage>0)
 				{
 					CurrentPage --;
+					int nOld = CurrentIndex;
 					TheFirst.GetDescObject(ID_CurIndex).objProperty.setProperty(0);
 					for(int i=0; i<records.Length; i++)
 					{
@@ -350,6 +357,7 @@ namespace EPDataViewer
 						records[i].distributeData();
 					}
 					TheFirst.PaintSelection(0);
+					TheFirst.PaintSelection(nOld);
 				}
 			}
 		}
@@ -3542,7 +3550,7 @@ namespace EPDataViewer
 					Pen p=new Pen(CurrentBorderColor, CurrentBorderWidth);
 					// The rectangle is shrunk by the pen width so that a wide border stays inside
 					// the client area.
-					e.Graphics.DrawRectangle(p, 0, 0, Width-nBorderWidth+1, Height-nBorderWidth+1);
+					e.Graphics.DrawRectangle(p, 0, 0, Width-nBorderWidth, Height-nBorderWidth);
 				}
 			}
 			
