@@ -3117,6 +3117,14 @@ namespace EPDataViewer
 			}
 		}
 
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			base.OnMouseDown(e);
+			// The drag starts once the pointer leaves a drag-sized box around where it went down.
+			Size dragSize = SystemInformation.DragSize;
+			dragBoxFromMouseDown = new Rectangle(new Point(e.X - dragSize.Width/2, e.Y - dragSize.Height/2), dragSize);
+		}
+
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			base.OnMouseUp (e);
