@@ -51,8 +51,13 @@ namespace EPDataViewer.Tests
 
 		public void Dispose()
 		{
-			form.Dispose();
+			if (form != null)
+			{
+				form.Dispose();
+			}
 			clsAppGlobals.RunMode = false;
+			clsAppGlobals.Design_DeleteControl = null;
+			clsAppGlobals.OnLoadEventHandler = null;
 		}
 	}
 }

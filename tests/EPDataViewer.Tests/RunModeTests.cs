@@ -21,6 +21,26 @@ namespace EPDataViewer.Tests
 			Assert.Equal("Name 4,Name 5,-,-", Shown());
 			Assert.True(g[1].HasData());
 			Assert.False(g[2].HasData());
+			Assert.False(head.HasData(4));
+		}
+
+		[Fact]
+		public void AnEmptyTableLeavesEveryViewerEmptyOnPage0()
+		{
+			Run(0, 3);
+			int[] lastPage = { 0 };
+			head.getEventByID(DataViewer.IDE_LastPage).getBaseEvent().setTask(Count(lastPage));
+			Do(head, 1);
+			Do(head, 4);
+			Assert.Equal("-,-,-", Shown());
+			Assert.Equal(0, head.CurrentPage);
+			Assert.Equal(0, lastPage[0]);
+		}
+
+		[Fact]
+		public void EventIDsMapToTheirSlots()
+		{
+			Assert.Equal(new[] { 0, 4, 5, 9, 11, -1, -1 }, new[] { 0, 4, 101, 105, 107, 108, -5 }.Select(DataViewer.EventIDtoIndex));
 		}
 
 		[Fact]
@@ -51,6 +71,8 @@ namespace EPDataViewer.Tests
 			DataViewer[] g = Run(6, 4);
 			head.setProperty(DataViewer.ID_CurUseBK, null, true);
 			head.setProperty(DataViewer.ID_CurBKColor, null, Color.Yellow);
+			Do(head, 7);
+			Assert.Equal(0, head.CurrentIndex);
 			Do(head, 6);
 			Assert.Equal(1, head.CurrentIndex);
 			Assert.Equal(Color.Yellow, g[1].BackColor);
@@ -95,6 +117,20 @@ namespace EPDataViewer.Tests
 			Assert.Equal("Name 8,Name 9,-,-", Shown());
 			Assert.Equal(0, head.CurrentIndex);
 			Assert.Equal(1, lastPage[0]);
+		}
+
+		[Fact]
+		public void SearchStartsAtTheSelectedRowAndNeedsAValue()
+		{
+			Run(10, 4);
+			Do(head, 1);
+			Do(head, 6);
+			EPField number = new EPField();
+			number.Name = "Number";
+			Do(head, 8, number, null, "Larger");
+			Do(head, 8, number, 15, "Larger");
+			Assert.Equal("Name 4,Name 5,Name 6,Name 7", Shown());
+			Assert.Equal(1, head.CurrentIndex);
 		}
 
 		[Fact]
