@@ -26,18 +26,6 @@ namespace EPDataViewer.Tests
 			return new DragEventArgs(new DataObject(format, data), 0, 0, 0, DragDropEffects.All, DragDropEffects.None);
 		}
 
-		/// <summary>Counts the firings of each of v's events with the given IDs.</summary>
-		private static int[] Counted(DataViewer v, params int[] ids)
-		{
-			int[] n = new int[ids.Length];
-			for (int i = 0; i < ids.Length; i++)
-			{
-				int k = i;
-				v.getEventByID(ids[i]).getBaseEvent().setTask(new clsTask(delegate { n[k]++; }));
-			}
-			return n;
-		}
-
 		[Fact]
 		public void R9_AMatchingDragFiresTheDropEventsAndOthersAreRefused()
 		{

@@ -44,6 +44,18 @@ namespace EPDataViewer.Tests
 			return string.Join(",", head.records.Select(v => v.Controls[0].Visible ? v.Controls[0].Text : "-"));
 		}
 
+		/// <summary>Counts the firings of each of v's events with the given IDs.</summary>
+		protected static int[] Counted(DataViewer v, params int[] ids)
+		{
+			int[] n = new int[ids.Length];
+			for (int i = 0; i < ids.Length; i++)
+			{
+				int k = i;
+				v.getEventByID(ids[i]).getBaseEvent().setTask(new clsTask(delegate { n[k]++; }));
+			}
+			return n;
+		}
+
 		protected static clsTask Count(int[] counter)
 		{
 			return new clsTask(delegate { counter[0]++; });

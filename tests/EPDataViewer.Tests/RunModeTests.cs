@@ -28,8 +28,7 @@ namespace EPDataViewer.Tests
 		public void AnEmptyTableLeavesEveryViewerEmptyOnPage0()
 		{
 			Run(0, 3);
-			int[] lastPage = { 0 };
-			head.getEventByID(DataViewer.IDE_LastPage).getBaseEvent().setTask(Count(lastPage));
+			int[] lastPage = Counted(head, DataViewer.IDE_LastPage);
 			Do(head, 1);
 			Do(head, 4);
 			Assert.Equal("-,-,-", Shown());
@@ -47,8 +46,7 @@ namespace EPDataViewer.Tests
 		public void R2_PagesEndOnThePageHoldingTheLastRow()
 		{
 			Run(8, 4);
-			int[] lastPage = { 0 };
-			head.getEventByID(DataViewer.IDE_LastPage).getBaseEvent().setTask(Count(lastPage));
+			int[] lastPage = Counted(head, DataViewer.IDE_LastPage);
 			Do(head, 1);
 			Assert.Equal("Name 4,Name 5,Name 6,Name 7", Shown());
 			Assert.Equal(1, lastPage[0]);
@@ -110,8 +108,7 @@ namespace EPDataViewer.Tests
 			Do(head, 8, name, "NAME 9", enumLogicType.Equal, true);
 			Assert.Equal("Name 4,Name 5,Name 6,Name 7", Shown());
 			Assert.Equal(2, head.CurrentIndex);
-			int[] lastPage = { 0 };
-			head.getEventByID(DataViewer.IDE_LastPage).getBaseEvent().setTask(Count(lastPage));
+			int[] lastPage = Counted(head, DataViewer.IDE_LastPage);
 			name.Name = "Number";
 			Do(head, 8, name, "75", "Larger");
 			Assert.Equal("Name 8,Name 9,-,-", Shown());
