@@ -2450,6 +2450,7 @@ namespace EPDataViewer
 									else
 									{
 										//join an existing cluster
+										DataViewer parent = TheFirst;
 										EPControl.EPForm form = findForm();
 										// Assumes the chosen group ID belongs to a DataViewer on
 										// the same form. The cast throws otherwise, and the empty
@@ -2458,6 +2459,7 @@ namespace EPDataViewer
 										TheFirst = (DataViewer)p;
 										TheFirst.AddNewItem(this);
 										MakeItem();
+										parent.findAllRecords();
 									}
 								}
 								break;

@@ -41,6 +41,17 @@ namespace EPDataViewer.Tests
 		}
 
 		[Fact]
+		public void D2_AViewerThatJoinsAnotherGroupLeavesItsOldOne()
+		{
+			DataViewer[] g = Place(6, 4);
+			g[3].setProperty(DataViewer.ID_GroupID, null, 4);
+			g[1].setProperty(DataViewer.ID_GroupID, null, 4);
+			Assert.Equal(new[] { head, g[2] }, head.records);
+			Assert.Equal(1, g[2].Index);
+			Assert.Equal(new[] { g[3], g[1] }, g[3].records);
+		}
+
+		[Fact]
 		public void D3_HeadAndChildChangesReachTheMembers()
 		{
 			DataViewer[] g = Place(6, 2);
