@@ -1963,7 +1963,10 @@ namespace EPDataViewer
 						// on the head, whichever member runs the action.
 						if(objPropSel.PropertyID==ID_CurIndex ||  objPropSel.PropertyID==ID_ForCur)
 						{
+							int nOld = CurrentIndex;
 							TheFirst.setProperty(objPropSel.PropertyID, objPropSel.AdditionalID, objAction.methodParams[1].getCoreValue(objPropSel.AdditionalID));
+							TheFirst.PaintSelection(nOld);
+							TheFirst.PaintSelection(CurrentIndex);
 							return;
 						}
 						// With ForCurrent set, the property is applied to the viewer at

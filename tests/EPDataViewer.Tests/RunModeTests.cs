@@ -168,8 +168,12 @@ namespace EPDataViewer.Tests
 			Do(g[3], 0, forCurrent, true);
 			clsPerformerProp current = new clsPerformerProp();
 			current.PropertyID = DataViewer.ID_CurIndex;
+			head.setProperty(DataViewer.ID_CurUseBK, null, true);
+			head.setProperty(DataViewer.ID_CurBKColor, null, Color.Yellow);
+			Do(g[3], 0, current, 2);
 			Do(g[3], 0, current, 1);
 			Assert.Equal(1, head.CurrentIndex);
+			Assert.Equal(new[] { 1 }, Enumerable.Range(0, 4).Where(i => g[i].BackColor == Color.Yellow));
 			Do(g[3], 0, enabled, false);
 			Assert.False(g[1].Enabled);
 			Assert.True(g[3].Enabled);
