@@ -286,13 +286,24 @@ namespace EPControl
 		}
 	}
 
-	/// <summary>A cursor property's value: the default cursor, as no cursor file is chosen here.</summary>
+	/// <summary>A cursor property's value: the name of one of System.Windows.Forms.Cursors, "Default" where none is chosen.</summary>
 	[Serializable]
 	public class EPCursor
 	{
+		public string Name = "Default";
+
+		public EPCursor()
+		{
+		}
+
+		public EPCursor(string name)
+		{
+			Name = name;
+		}
+
 		public Cursor cur
 		{
-			get { return Cursors.Default; }
+			get { return (Cursor)typeof(Cursors).GetProperty(Name).GetValue(null, null); }
 		}
 	}
 

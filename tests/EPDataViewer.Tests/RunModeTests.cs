@@ -177,6 +177,10 @@ namespace EPDataViewer.Tests
 			Do(g[3], 0, enabled, false);
 			Assert.False(g[1].Enabled);
 			Assert.True(g[3].Enabled);
+			clsPerformerProp cursor = new clsPerformerProp();
+			cursor.PropertyID = DataViewer.ID_Cursor;
+			Do(g[3], 0, cursor, new EPCursor("Hand"));
+			Assert.Equal(Cursors.Hand, g[1].Cursor);
 		}
 
 		[Fact]
