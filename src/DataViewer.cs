@@ -3471,6 +3471,7 @@ namespace EPDataViewer
 						{
 							g.FillRectangle(b, Location.X, Location.Y, Width, Height);
 						}
+						b.Dispose();
 					}
 					if(nBorderWidth>0)
 					{
@@ -3484,6 +3485,7 @@ namespace EPDataViewer
 						{
 							g.DrawRectangle(p, Location.X, Location.Y,  Width, Height);
 						}
+						p.Dispose();
 					}
 					bNeedClear = true;
 				}
@@ -3548,6 +3550,9 @@ namespace EPDataViewer
 					}
 				}
 			}
+			// Graphics made here from the form are released; a paint event's belong to the caller.
+			if(e==null)
+				g.Dispose();
 		}
 
 		protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)
@@ -3564,6 +3569,7 @@ namespace EPDataViewer
 					// The rectangle is shrunk by the pen width so that a wide border stays inside
 					// the client area.
 					e.Graphics.DrawRectangle(p, 0, 0, Width-nBorderWidth, Height-nBorderWidth);
+					p.Dispose();
 				}
 			}
 			
