@@ -1920,9 +1920,8 @@ namespace EPDataViewer
 		//
 		public EPControl.IEvent getEventByID(int eventID)
 		{
-			// Only key codes below 200 reach the per-key event, and larger IDs fall through to the
-			// index lookup.
-			if(eventID>=1000 && eventID<1200)
+			// Every ID from 1000 up is a per-key event, as in the name lookups.
+			if(eventID>=1000)
 				return emKeyPress.GetKeyEvent((System.Windows.Forms.Keys)(eventID - 1000));
 			
 			int index = EventIDtoIndex(eventID);
