@@ -2455,8 +2455,8 @@ namespace EPDataViewer
 										DataViewer parent = TheFirst;
 										EPControl.EPForm form = findForm();
 										// Assumes the chosen group ID belongs to a DataViewer on
-										// the same form. The cast throws otherwise, and the empty
-										// catch below hides the exception.
+										// the same form. The cast throws otherwise, and the catch
+										// below reports the exception.
 										EPControl.IPerformer p = form.FindComponentByID(nCurGroupID);
 										TheFirst = (DataViewer)p;
 										TheFirst.AddNewItem(this);
@@ -2492,8 +2492,9 @@ namespace EPDataViewer
 						}
 					}
 				}
-				catch
+				catch(Exception ex)
 				{
+					EPControl.clsAppGlobals.NotifyException(this, ex);
 				}
 			}
 		}
