@@ -649,10 +649,10 @@ namespace EPDataViewer
 			}
 			else
 			{
-				EPControl.IPerformer p = findItem(((EPControl.Iepid)item).ID);
+				EPControl.IPerformer p = findItem(item.ID);
 				if(p!=null)
 				{
-					((EPControl.IProperties)p).setProperty(index, null, v);
+					p.setProperty(index, null, v);
 				}
 			}
 		}
@@ -669,7 +669,7 @@ namespace EPDataViewer
 			}
 			else
 			{
-				EPControl.IPerformer p = findItem(((EPControl.Iepid)item).ID);
+				EPControl.IPerformer p = findItem(item.ID);
 				if(p!=null)
 				{
 					bool tmp=false;
@@ -1250,7 +1250,7 @@ namespace EPDataViewer
 					// Members with Index above 0 cannot be selected as a group.
 					if(v.Index == 0 || v.ID == nID)
 					{
-						pp.AddItem(((EPControl.IPerformer)ctrl.Controls[i]).ID, ((EPControl.IPerformer)ctrl.Controls[i]).InstanceName);
+						pp.AddItem(v.ID, v.InstanceName);
 					}
 				}
 				buildSelection(ctrl.Controls[i], pp);
@@ -1266,7 +1266,7 @@ namespace EPDataViewer
 			// offered. The property getter then marks Group read-only.
 			if(Index==0 && GetCount()>1)
 			{
-				pp.AddItem(nID, ((Iepid)this).InstanceName);
+				pp.AddItem(nID, InstanceName);
 				return;
 			}
 
@@ -1281,7 +1281,7 @@ namespace EPDataViewer
 					{
 						if(v.Index == 0 || v.ID == nID)
 						{
-							pp.AddItem(((EPControl.IPerformer)form.Controls[i]).ID, ((EPControl.IPerformer)form.Controls[i]).InstanceName);
+							pp.AddItem(v.ID, v.InstanceName);
 						}
 					}
 					buildSelection(form.Controls[i], pp);
@@ -1867,7 +1867,7 @@ namespace EPDataViewer
 
 		public void setDefault()
 		{
-			string n = ((Iepid)this).InstanceName;
+			string n = InstanceName;
 			propDescs[ID_Name].objProperty.setProperty(n);
 
 			setDefaultIndex();
@@ -2617,7 +2617,7 @@ namespace EPDataViewer
 				info.AddValue("Index", Index);
 				info.AddValue("VER", VERSION);
 				info.AddValue("ID", nID);
-				string name = ((Iepid)this).InstanceName;
+				string name = InstanceName;
 				info.AddValue("Name", name);
 				info.AddValue("Left", Left);
 				info.AddValue("Top", Top);
@@ -2716,22 +2716,22 @@ namespace EPDataViewer
 			objUIType.SetDefault((ushort)IDUIType.TypeDesc, sDesc);
 
 
-				objUIProperty = new clsUIMessages((ushort)PropertyCount,(ushort)CatID,TYPENAME,(ushort)100,"Properties");
-				objUIPropertyDesc = new clsUIMessages((ushort)PropertyCount,(ushort)CatID,TYPENAME,(ushort)300,"Property descriptions");
+				objUIProperty = new clsUIMessages((ushort)PropertyCount,CatID,TYPENAME,(ushort)100,"Properties");
+				objUIPropertyDesc = new clsUIMessages((ushort)PropertyCount,CatID,TYPENAME,(ushort)300,"Property descriptions");
 				for(ushort i=0;i<PropertyCount;i++){
 					objUIProperty.SetDefault(i, PROPNames[i]);
 					objUIPropertyDesc.SetDefault(i, PROPDescs[i]);
 				}
 
-			objUIEvent = new clsUIMessages((ushort)eventCount, (ushort)CatID, TYPENAME, (ushort)600, "Events");
-			objUIEventDesc = new clsUIMessages((ushort)eventCount, (ushort)CatID, TYPENAME, (ushort)800, "Event descriptions");
+			objUIEvent = new clsUIMessages((ushort)eventCount, CatID, TYPENAME, (ushort)600, "Events");
+			objUIEventDesc = new clsUIMessages((ushort)eventCount, CatID, TYPENAME, (ushort)800, "Event descriptions");
 			for(ushort i=0; i<eventCount; i++)
 			{
 				objUIEvent.SetDefault(i, EventNames[i]);
 				objUIEventDesc.SetDefault(i, EventDescs[i]);
 			}
-			objUIMethod = new clsUIMessages((ushort)MethodCount, (ushort)CatID, TYPENAME, (ushort)1000, "Method");
-			objUIMethodDesc = new clsUIMessages((ushort)MethodCount, (ushort)CatID, TYPENAME, (ushort)1200, "Method descriptions");
+			objUIMethod = new clsUIMessages((ushort)MethodCount, CatID, TYPENAME, (ushort)1000, "Method");
+			objUIMethodDesc = new clsUIMessages((ushort)MethodCount, CatID, TYPENAME, (ushort)1200, "Method descriptions");
 			for(ushort i=0; i<MethodCount; i++)
 			{
 				objUIMethod.SetDefault(i, objMethods[i].MethodName);
@@ -2973,7 +2973,7 @@ namespace EPDataViewer
 					int index = CurrentIndex;
 					if(index>=0 && index<records.Length)
 					{
-						return (EPControl.IEPUIDesigner)records[index];
+						return records[index];
 					}
 				}
 				return null;
@@ -2994,7 +2994,7 @@ namespace EPDataViewer
 			EPControl.IEvent e1_1;
 			EPControl.clsMultiEvent e2=null;
 			EPControl.clsMultiEvent e2_1;
-			ip = TheFirst.findItem(((EPControl.Iepid)p).ID);
+			ip = TheFirst.findItem(p.ID);
 			for(int i = 0; i<ne; i++)
 			{
 				e1 = ip.getEventByIndex(i);
