@@ -228,7 +228,7 @@ namespace EPDataViewer
 				bool tmp = false;
 				// Reapplies properties 1 to 6, from Left through Enabled, on each performer in the
 				// subtree. Recursion stops below children that are not performers.
-				for(int k=1;k<7;k++)
+				for(int k=ID_Left;k<ID_Enabled+1;k++)
 				{
 					((IPerformer)ctrl).OnPropertyChange(k, null, ref tmp);
 				}
@@ -1343,31 +1343,31 @@ namespace EPDataViewer
 			EventNames[11] = "KeyPress";
 			EventDescs[11] = "Occurs when a keyboard key is pressed. Each key is one event. You may assign actions to each key.";
 			//
-			objMethods[0] = new clsMethodSetProp("Set property", "Change the property of this object", IDM_SetProp, 2);//
-			objMethods[0].setParamDesc(0, "Property", "The property to change");
+			objMethods[IDM_SetProp] = new clsMethodSetProp("Set property", "Change the property of this object", IDM_SetProp, 2);//
+			objMethods[IDM_SetProp].setParamDesc(0, "Property", "The property to change");
 			clsPropPerformerPropDesc d = new clsPropPerformerPropDesc();
 			d.bRestrictToOwner = true;
 			d.nAttributes = (short)EPControl.PropertyAttributes.Writable;
 			d.bAllowInPlaceEdit = false;
-			objMethods[0].setParameterType(0, d);
+			objMethods[IDM_SetProp].setParameterType(0, d);
 			
-			objMethods[0].setParamDesc(1, "Value", "The value to set the property to");
-			objMethods[0].setParameterType(1, new clsPropertyDesc());
+			objMethods[IDM_SetProp].setParamDesc(1, "Value", "The value to set the property to");
+			objMethods[IDM_SetProp].setParameterType(1, new clsPropertyDesc());
 			//
-			objMethods[1] = new clsMethod("NextPage", "Make the next page the current page.", IDM_NextPage, 0);
+			objMethods[IDM_NextPage] = new clsMethod("NextPage", "Make the next page the current page.", IDM_NextPage, 0);
 			//
-			objMethods[2] = new clsMethod("PreviousPage", "Make the previous page the current page.", IDM_PrevPage, 0);
+			objMethods[IDM_PrevPage] = new clsMethod("PreviousPage", "Make the previous page the current page.", IDM_PrevPage, 0);
 			//
-			objMethods[3] = new clsMethod("FirstPage", "Make the first page the current page.", IDM_FirstPage, 0);
+			objMethods[IDM_FirstPage] = new clsMethod("FirstPage", "Make the first page the current page.", IDM_FirstPage, 0);
 			//
-			objMethods[4] = new clsMethod("LastPage", "Make the last page the current page.", IDM_LastPage, 0);
+			objMethods[IDM_LastPage] = new clsMethod("LastPage", "Make the last page the current page.", IDM_LastPage, 0);
 			//
-			objMethods[6] = new clsMethod("Next", "Make the next record the current record.", IDM_Next, 0);
+			objMethods[IDM_Next] = new clsMethod("Next", "Make the next record the current record.", IDM_Next, 0);
 			//
-			objMethods[7] = new clsMethod("Previous", "Make the previous record the current record.", IDM_Prev, 0);
+			objMethods[IDM_Prev] = new clsMethod("Previous", "Make the previous record the current record.", IDM_Prev, 0);
 			//
-			objMethods[5] = new clsMethod("AssignActions", "Assign actions to an event.", IDM_AssignActs, 2);//has a parameter
-			objMethods[5].setParamDesc(0, "Event", "The event to assign the actions to.");			
+			objMethods[IDM_AssignActs] = new clsMethod("AssignActions", "Assign actions to an event.", IDM_AssignActs, 2);//has a parameter
+			objMethods[IDM_AssignActs].setParamDesc(0, "Event", "The event to assign the actions to.");			
 			clsEventID eid=new clsEventID();
 			clsPerformer p=new clsPerformer();
 			p.ControlID = 0;
@@ -1377,24 +1377,24 @@ namespace EPDataViewer
 
 			clsPropEventDesc pe=new clsPropEventDesc(0, false, eid);
 			pe.bWritableEvent = false;
-			objMethods[5].setParameterType(0, pe);
-			objMethods[5].setParamDesc(1, "Actions", "The action(s) to be assigned to the event.");
-			objMethods[5].setParameterType(1, new clsPropActionsDesc(1, false, null) );
+			objMethods[IDM_AssignActs].setParameterType(0, pe);
+			objMethods[IDM_AssignActs].setParamDesc(1, "Actions", "The action(s) to be assigned to the event.");
+			objMethods[IDM_AssignActs].setParameterType(1, new clsPropActionsDesc(1, false, null) );
 			//
-			objMethods[8] = new clsMethod("Search", "Locate record by a field value and set the located record to be the current record.", IDM_Search, 4);//has 4 parameter
-			objMethods[8].setParamDesc(0, "Field", "The field to search");
+			objMethods[IDM_Search] = new clsMethod("Search", "Locate record by a field value and set the located record to be the current record.", IDM_Search, 4);//has 4 parameter
+			objMethods[IDM_Search].setParamDesc(0, "Field", "The field to search");
 			PropFieldDesc fd = new PropFieldDesc();
-			objMethods[8].setParameterType(0, fd);
+			objMethods[IDM_Search].setParameterType(0, fd);
 
-			objMethods[8].setParamDesc(1, "Value", "The value to search for");
-			objMethods[8].setParameterType(1, new clsPropertyDesc());
+			objMethods[IDM_Search].setParamDesc(1, "Value", "The value to search for");
+			objMethods[IDM_Search].setParameterType(1, new clsPropertyDesc());
 
-			objMethods[8].setParamDesc(2, "CompareLogic", "The comparing logic between Field and Value. Equal: Field=Value; BeginWith: Field begins with Value; Contains: Field contains Value; Included: Field is included inside Value; Larger: Field is larger than Value");
-			objMethods[8].setParameterType(2, new PropLogicTypeDesc());
+			objMethods[IDM_Search].setParamDesc(2, "CompareLogic", "The comparing logic between Field and Value. Equal: Field=Value; BeginWith: Field begins with Value; Contains: Field contains Value; Included: Field is included inside Value; Larger: Field is larger than Value");
+			objMethods[IDM_Search].setParameterType(2, new PropLogicTypeDesc());
 
-			objMethods[8].DefineParameter(3, "CaseSensitive", "It determines whether the search is case-sensitive when doing text search. True for case-sensitive search; False for case-insensitive search.", new clsPropBoolDesc(3, false, true));
+			objMethods[IDM_Search].DefineParameter(3, "CaseSensitive", "It determines whether the search is case-sensitive when doing text search. True for case-sensitive search; False for case-insensitive search.", new clsPropBoolDesc(3, false, true));
 			//
-			objMethods[9] = new clsMethod("BringToFront", "Bring this control to the front of all other controls.", IDM_BringUp, 0);
+			objMethods[IDM_BringUp] = new clsMethod("BringToFront", "Bring this control to the front of all other controls.", IDM_BringUp, 0);
 		}
 
 		#region "events"
@@ -1731,7 +1731,7 @@ namespace EPDataViewer
 			bool tmp = false;
 			// Reapplies every property to the control after loading. Group is skipped, because its
 			// handler would regroup or clear children during load.
-			for(int j=1;j<PropertyCount;j++)
+			for(int j=ID_Left;j<PropertyCount;j++)
 			{
 				if(j!=ID_GroupID)
 				{
@@ -1920,9 +1920,9 @@ namespace EPDataViewer
 		//
 		public EPControl.IEvent getEventByID(int eventID)
 		{
-			// Every ID from 1000 up is a per-key event, as in the name lookups.
-			if(eventID>=1000)
-				return emKeyPress.GetKeyEvent((System.Windows.Forms.Keys)(eventID - 1000));
+			// Every ID from the key base up is a per-key event, as in the name lookups.
+			if(eventID>=emKeyPress.BaseEventID)
+				return emKeyPress.GetKeyEvent((System.Windows.Forms.Keys)(eventID - emKeyPress.BaseEventID));
 			
 			int index = EventIDtoIndex(eventID);
 			if(index>=0 && index<EPevents.Length)
@@ -2711,7 +2711,7 @@ namespace EPDataViewer
 		#region "Initialize design time UI text"	
 		private static void InitUIRes()
 		{
-			objUIType = new clsUIMessages((ushort)2, (ushort)35, TYPENAME, (ushort)0, TYPENAME);
+			objUIType = new clsUIMessages((ushort)2, CatID, TYPENAME, (ushort)0, TYPENAME);
 			objUIType.SetDefault((ushort)IDUIType.TypeName, TYPENAME);
 			objUIType.SetDefault((ushort)IDUIType.TypeDesc, sDesc);
 
