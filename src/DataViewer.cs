@@ -530,17 +530,10 @@ namespace EPDataViewer
 			for (int i=0; i<Controls.Count; i++)
 				controls[i] = Controls[i];
 
-			bool bNeedTrans = false;
-
-			if(EPControl.clsAppGlobals.RunMode && IsTransParent)
-			{
-				bNeedTrans = true;
-			}
-
 			// A transparent viewer at run time is hidden, and its children are re-parented to the
 			// nearest visible ancestor. Their screen positions are kept, so they appear to sit
 			// directly on the form.
-			if(bNeedTrans)	// make it in the same level with all the other controls 
+			if(EPControl.clsAppGlobals.RunMode && IsTransParent)	// make it in the same level with all the other controls 
 			{
 				Visible = false;
 
@@ -955,8 +948,6 @@ namespace EPDataViewer
 			{
 				//clear all controls
 				clearData();
-
-				System.Windows.Forms.Form father = this.FindForm();
 
 				ClientSize = new System.Drawing.Size(TheFirst.ClientSize.Width, TheFirst.ClientSize.Height);
 				BackColor = TheFirst.BackColor;
@@ -1407,8 +1398,7 @@ namespace EPDataViewer
 		{
 			int ind = -1;
 			
-			int t = ID;
-			switch(t)
+			switch(ID)
 			{
 				case 0:
 					ind=0;
@@ -1726,8 +1716,6 @@ namespace EPDataViewer
 				EPControl.EPForm.onDeserializeFirst0(Controls[i]);
 			}
 
-			IPerformer ip = this;
-
 			bool tmp = false;
 			// Reapplies every property to the control after loading. Group is skipped, because its
 			// handler would regroup or clear children during load.
@@ -1735,7 +1723,7 @@ namespace EPDataViewer
 			{
 				if(j!=ID_GroupID)
 				{
-					ip.OnPropertyChange(j, null, ref tmp);
+					OnPropertyChange(j, null, ref tmp);
 				}
 			}
 
@@ -1867,8 +1855,7 @@ namespace EPDataViewer
 
 		public void setDefault()
 		{
-			string n = InstanceName;
-			propDescs[ID_Name].objProperty.setProperty(n);
+			propDescs[ID_Name].objProperty.setProperty(InstanceName);
 
 			setDefaultIndex();
 
@@ -2406,10 +2393,7 @@ namespace EPDataViewer
 								break;
 
 							case ID_BKcolor:
-							{
-								Color c = (Color)propDescs[ID_BKcolor].objProperty.getValue();
-								BackColor = c;
-							}
+								BackColor = (Color)propDescs[ID_BKcolor].objProperty.getValue();
 								break;
 							case ID_BKtrans:
 								if(clsAppGlobals.RunMode)
@@ -2617,8 +2601,7 @@ namespace EPDataViewer
 				info.AddValue("Index", Index);
 				info.AddValue("VER", VERSION);
 				info.AddValue("ID", nID);
-				string name = InstanceName;
-				info.AddValue("Name", name);
+				info.AddValue("Name", InstanceName);
 				info.AddValue("Left", Left);
 				info.AddValue("Top", Top);
 				info.AddValue("Group", GroupID);
@@ -3138,8 +3121,6 @@ namespace EPDataViewer
 
 		protected bool GotDragData(System.Windows.Forms.DragEventArgs e, bool drop)
 		{
-			bool r = false;
-
 			DropTypes dt = PropDropTypes.ToDropTypes(propDescs[ID_DropTypes].objProperty.getCoreValue());
 			if(dt.Count>0)
 			{
@@ -3264,7 +3245,7 @@ namespace EPDataViewer
 					}
 				}
 			}
-			return r;
+			return false;
 		}
 
 		protected override void OnDragDrop(DragEventArgs drgevent)
