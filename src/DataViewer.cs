@@ -2419,11 +2419,11 @@ namespace EPDataViewer
 									if(nCurGroupID == nID)
 									{
 										//create new cluster
-										DataViewer parent = TheFirst;
+										DataViewer oldFirst = TheFirst;
 										// The head owns its child layout, while the copies it
 										// previously cloned from another group are dropped. The
-										// viewer then rescans the form for members whose GroupID
-										// matches its own.
+										// old head then rescans the form, so the group that the
+										// viewer left drops it.
 										Controls.Clear();
 										records = new DataViewer[1];
 										records[0] = this;
@@ -2431,21 +2431,20 @@ namespace EPDataViewer
 										controls = null;
 										Index = 0;
 
-										parent.findAllRecords();
+										oldFirst.findAllRecords();
 									}
 									else
 									{
 										//join an existing cluster
-										DataViewer parent = TheFirst;
+										DataViewer oldFirst = TheFirst;
 										EPControl.EPForm form = findForm();
 										// Assumes the chosen group ID belongs to a DataViewer on
 										// the same form. The cast throws otherwise, and the catch
 										// below reports the exception.
-										EPControl.IPerformer p = form.FindComponentByID(nCurGroupID);
-										TheFirst = (DataViewer)p;
+										TheFirst = (DataViewer)form.FindComponentByID(nCurGroupID);
 										TheFirst.AddNewItem(this);
 										MakeItem();
-										parent.findAllRecords();
+										oldFirst.findAllRecords();
 									}
 								}
 								break;
