@@ -3029,7 +3029,7 @@ namespace EPDataViewer
 
 		protected override void OnGiveFeedback(GiveFeedbackEventArgs e)
 		{
-			if(UsecustomerCursor)
+			if(UseCustomCursor)
 			{
 				e.UseDefaultCursors = false;
 
@@ -3049,7 +3049,7 @@ namespace EPDataViewer
 		private Point screenOffset;
 		Cursor MyNoDropCursor = null;
 		Cursor MyNormalCursor = null;
-		bool UsecustomerCursor = true;
+		bool UseCustomCursor = true;
 
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
@@ -3071,11 +3071,11 @@ namespace EPDataViewer
 							// cursors are used.
 							MyNormalCursor = new Cursor(EPControl.clsProperty.ToString(this.propDescs[ID_DragCursor].objProperty.getCoreValue()));
 							MyNoDropCursor = new Cursor(EPControl.clsProperty.ToString(this.propDescs[ID_NoDropCurs].objProperty.getCoreValue()));
-							UsecustomerCursor = true;
+							UseCustomCursor = true;
 						}
 						catch
 						{
-							UsecustomerCursor = false;
+							UseCustomCursor = false;
 						}
 					}
 					finally
