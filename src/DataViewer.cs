@@ -2016,15 +2016,12 @@ namespace EPDataViewer
 					int nIndex2 = nIndex+1; //target selection
 					
 					// Stepping past the last slot moves to the next page with the first slot
-					// selected. The old slot is repainted after GotoNextPage has already set the
-					// index to 0, which clears its highlight.
+					// selected. GotoNextPage repaints both the old slot and the first one.
 					if(nIndex2>=nRecPerPage)
 					{
 						if(CurrentPage<LastPage)
 						{
 							GotoNextPage();
-							TheFirst.PaintSelection(nIndex);
-							TheFirst.PaintSelection(0);
 						}
 					}
 					else if(TheFirst.HasData(nIndex2))
